@@ -14,8 +14,9 @@ internal class GetchuHelper : IGetchuHelper
     public GetchuHelper(IBrowsingHelper browsingHelper)
     {
         h = browsingHelper;
-        // The site's search expects the keyword in EUC-JP; on .NET 8 this name resolves only if a
-        // code-pages encoding provider is registered, otherwise it throws.
+        // The site's search expects the keyword in EUC-JP; on .NET Core this name resolves only
+        // once the code-pages encoding provider is registered.
+        Encoding.RegisterProvider(CodePagesEncodingProvider.Instance);
         _encoding = Encoding.GetEncoding("EUC-JP");
     }
 
