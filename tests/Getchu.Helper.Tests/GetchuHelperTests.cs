@@ -81,7 +81,8 @@ public class GetchuHelperTests
         GetchuDownloadModel model = new GetchuDownloadModel() { Date = "2010", Image = "http://x/a.jpg?x=1.png" };
 
         Assert.Equal(("2010年", null, 0, ".jpg"), (model.Year, model.Month, model.PrefixLength, model.ImageExtension));
-        Assert.Equal((null, null, null), (new GetchuDownloadModel().Year, new GetchuDownloadModel().Month, new GetchuDownloadModel().ImageExtension));
+        GetchuDownloadModel empty = new GetchuDownloadModel();
+        Assert.Equal((null, null, null), (empty.Year, empty.Month, empty.ImageExtension));
     }
 
     private static IGetchuHelper Helper()
