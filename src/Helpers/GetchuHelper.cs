@@ -71,16 +71,19 @@ internal class GetchuHelper : IGetchuHelper
         if (string.IsNullOrWhiteSpace(parameter.Url) || string.IsNullOrWhiteSpace(parameter.Image) || string.IsNullOrWhiteSpace(parameter.File))
             return 0;
 
-        HttpClient h = new HttpClient();
+        using HttpClient h = new HttpClient();
 
         h.DefaultRequestHeaders.Clear();
         h.DefaultRequestHeaders.Add("Referer", parameter.Url + "&gc=gc");
 
-        HttpRequestMessage request = new HttpRequestMessage(HttpMethod.Get, parameter.Image);
-        HttpResponseMessage response = await h.SendAsync(request);
+        using HttpRequestMessage request = new HttpRequestMessage(HttpMethod.Get, parameter.Image);
+        using HttpResponseMessage response = await h.SendAsync(request);
+        // An error status writes nothing and returns 0, so no error page ends up in the file.
+        if (!response.IsSuccessStatusCode)
+            return 0;
+
         byte[] responseBytes = await response.Content.ReadAsByteArrayAsync();
 
-        // The body is written whatever the status code, so an error page can end up in the file.
         await File.WriteAllBytesAsync(parameter.File, responseBytes);
 
         return responseBytes.Length;

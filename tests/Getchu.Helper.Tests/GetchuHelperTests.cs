@@ -73,6 +73,12 @@ public class GetchuHelperTests
 
         download.File = " ";
         Assert.Equal(0, await helper.DownloadAsync(download));
+
+        // A missing image answers 404: nothing may be saved.
+        download.Image = Site + "img/1003/99.png";
+        download.File = Path.Combine(Path.GetTempPath(), Guid.NewGuid().ToString());
+        Assert.Equal(0, await helper.DownloadAsync(download));
+        Assert.False(File.Exists(download.File));
     }
 
     [Fact]
