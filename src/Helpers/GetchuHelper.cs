@@ -13,7 +13,7 @@ internal class GetchuHelper : IGetchuHelper
 {
     public GetchuHelper(IBrowsingHelper browsingHelper)
     {
-        h = browsingHelper;
+        _browsingHelper = browsingHelper;
         // The site's search expects the keyword in EUC-JP; on .NET Core this name resolves only
         // once the code-pages encoding provider is registered.
         Encoding.RegisterProvider(CodePagesEncodingProvider.Instance);
@@ -50,13 +50,13 @@ internal class GetchuHelper : IGetchuHelper
             {
                 // The detail page is requested with "&gc=gc" added to the product URL; the
                 // download Referer uses the same page address.
-                await h.OpenAsync(detail.Url + "&gc=gc");
+                await _browsingHelper.OpenAsync(detail.Url + "&gc=gc");
                 Uri baseUri = new Uri(detail.Url);
 
-                detail.Date = h["a[title=同じ発売日の同ジャンル商品を開く]"]?.FirstOrDefault()?.InnerHtml;
+                detail.Date = _browsingHelper["a[title=同じ発売日の同ジャンル商品を開く]"]?.FirstOrDefault()?.InnerHtml;
                 // Hrefs are resolved against the product URL; the result is lazy and only read
                 // after the page has been opened.
-                detail.Images = h["a.highslide"]?.Select(element => new Uri(baseUri, element.GetAttribute("href")).AbsoluteUri).Where(element => !string.IsNullOrWhiteSpace(element));
+                detail.Images = _browsingHelper["a.highslide"]?.Select(element => new Uri(baseUri, element.GetAttribute("href")).AbsoluteUri).Where(element => !string.IsNullOrWhiteSpace(element));
 
                 details.Add(detail);
             }
@@ -98,14 +98,14 @@ internal class GetchuHelper : IGetchuHelper
 
         string url = $"https://www.getchu.com/php/nsearch.phtml?genre=anime_dvd&pagenum=1&search_keyword={keyword}";
 
-        await h.OpenAsync(url);
+        await _browsingHelper.OpenAsync(url);
         Uri baseUri = new Uri(url);
 
         // Titles are trimmed; no matching links yields an empty sequence, never null.
-        return h["a.blueb"]?.Select(element => new GetchuSearchModel() { Title = element.InnerHtml.TrimStart().TrimEnd(), Url = new Uri(baseUri, element.GetAttribute("href")).AbsoluteUri }) ?? Array.Empty<GetchuSearchModel>();
+        return _browsingHelper["a.blueb"]?.Select(element => new GetchuSearchModel() { Title = element.InnerHtml.TrimStart().TrimEnd(), Url = new Uri(baseUri, element.GetAttribute("href")).AbsoluteUri }) ?? Array.Empty<GetchuSearchModel>();
     }
 
     private readonly Encoding _encoding;
 
-    private IBrowsingHelper h;
+    private IBrowsingHelper _browsingHelper;
 }
