@@ -71,13 +71,13 @@ internal class GetchuHelper : IGetchuHelper
         if (string.IsNullOrWhiteSpace(parameter.Url) || string.IsNullOrWhiteSpace(parameter.Image) || string.IsNullOrWhiteSpace(parameter.File))
             return 0;
 
-        using HttpClient h = new HttpClient();
+        using HttpClient client = new HttpClient();
 
-        h.DefaultRequestHeaders.Clear();
-        h.DefaultRequestHeaders.Add("Referer", parameter.Url + "&gc=gc");
+        client.DefaultRequestHeaders.Clear();
+        client.DefaultRequestHeaders.Add("Referer", parameter.Url + "&gc=gc");
 
         using HttpRequestMessage request = new HttpRequestMessage(HttpMethod.Get, parameter.Image);
-        using HttpResponseMessage response = await h.SendAsync(request);
+        using HttpResponseMessage response = await client.SendAsync(request);
         // An error status writes nothing and returns 0, so no error page ends up in the file.
         if (!response.IsSuccessStatusCode)
             return 0;
