@@ -56,7 +56,7 @@ internal class GetchuHelper : IGetchuHelper
                 detail.Date = _browsingHelper["a[title=同じ発売日の同ジャンル商品を開く]"]?.FirstOrDefault()?.InnerHtml;
                 // Hrefs are resolved against the product URL; the result is lazy and only read
                 // after the page has been opened.
-                detail.Images = _browsingHelper["a.highslide"]?.Select(element => new Uri(baseUri, element.GetAttribute("href")).AbsoluteUri).Where(element => !string.IsNullOrWhiteSpace(element));
+                detail.Images = _browsingHelper["a.highslide"]?.Select(element => new Uri(baseUri, element.GetAttribute("href")).AbsoluteUri).Where(image => !string.IsNullOrWhiteSpace(image));
 
                 details.Add(detail);
             }
