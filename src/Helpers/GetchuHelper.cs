@@ -102,7 +102,7 @@ internal class GetchuHelper : IGetchuHelper
         Uri baseUri = new Uri(url);
 
         // Titles are trimmed; no matching links yields an empty sequence, never null.
-        return _browsingHelper["a.blueb"]?.Select(element => new GetchuSearchModel() { Title = element.InnerHtml.TrimStart().TrimEnd(), Url = new Uri(baseUri, element.GetAttribute("href")).AbsoluteUri }) ?? Array.Empty<GetchuSearchModel>();
+        return _browsingHelper["a.blueb"]?.Select(element => new GetchuSearchModel() { Title = element.InnerHtml.Trim(), Url = new Uri(baseUri, element.GetAttribute("href")).AbsoluteUri }) ?? Array.Empty<GetchuSearchModel>();
     }
 
     private readonly Encoding _encoding;
